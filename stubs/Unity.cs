@@ -78,8 +78,6 @@ namespace UnityEngine
 
 		public static GameObject FindGameObjectWithTag(string tag) => all.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
 		// As in Unity, an inactive object gets no messages.
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -100,7 +98,7 @@ namespace UnityEngine
 		public string tag => gameObject.tag;
 		public bool CompareTag(string tag) => gameObject.tag == tag;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
+		public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
 			gameObject.SendMessage(methodName, value, options);
 	}
