@@ -13,7 +13,7 @@ public class Utilities {
         if (randomStringNum != 0)
             randomString = randomString2;
         // Step 1 : Concatenation of args
-        strToEncrypt = strToEncrypt + randomString + string.Empty + "";
+        strToEncrypt = strToEncrypt + randomString;
         //Step 2: Md5 Hash
         UTF8Encoding ue = new UTF8Encoding();
         byte[] bytes = ue.GetBytes(strToEncrypt);
