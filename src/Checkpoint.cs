@@ -12,7 +12,7 @@ public class Checkpoint : MonoBehaviour {
 	public CheckpointType checkpointType;
 
 	/// <summary>
-	/// Each line fires only once, because nothing shown resets isTriggered.
+	/// Each line fires only once, because nothing resets isTriggered.
 	/// </summary>
 	bool isTriggered;
 

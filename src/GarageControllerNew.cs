@@ -64,7 +64,7 @@ public class GarageControllerNew : MonoBehaviour {
 		PlayerPrefs.SetInt ("Car0", 1);
 
 		// The key "Car" holds the chosen index; ownership uses "Car" plus an index, such as
-		// "Car3". The saved index must lie inside cars or line 121 throws.
+		// "Car3". The saved index must lie inside cars or ShowCar throws.
 		selectedCarIndex = PlayerPrefs.GetInt ( "Car", 0);
 		currentCarIndex = selectedCarIndex;
 
